@@ -43,7 +43,7 @@ namespace COMPUTERGRAPHICS3D1
 
                 // ✅ Enable Transparency
                 GL.Enable(EnableCap.Blend);
-                GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+                GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
                 // Depth writes are off so overlapping translucent pipes stay visible through each
                 // other.
                 GL.DepthMask(false); // Prevent only transparent parts from hiding others

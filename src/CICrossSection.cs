@@ -11,13 +11,10 @@ using Newtonsoft.Json.Linq;
 using Xbim.Ifc;
 using Xbim.Common;
 using Xbim.Ifc4.Interfaces;
-using Xbim.Ifc4.UtilityResource;
 using Xbim.Ifc4.SharedBldgElements;
 using Xbim.Ifc4.Kernel;
 using Xbim.Ifc4.ProductExtension;
-using Xbim.Ifc4.PropertyResource;
 using Xbim.Ifc4.ProfileResource;
-using Xbim.Ifc2x3;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
 using OpenTK.Graphics;
@@ -68,7 +65,7 @@ namespace COMPUTERGRAPHICS3D1
 
                 // Transparent beams
                 GL.Enable(EnableCap.Blend);
-                GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+                GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
                 // Transparent faces must not write depth, or they would hide faces drawn after
                 // them.
                 GL.DepthMask(false);

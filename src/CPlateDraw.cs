@@ -102,7 +102,7 @@ namespace COMPUTERGRAPHICS3D1
         public void MDrawPlate()
         {
             GL.Enable(EnableCap.Blend);
-            GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+            GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
             GL.DepthMask(false);
 
             foreach (var plate in Plates)

@@ -46,7 +46,7 @@ namespace COMPUTERGRAPHICS3D1
 
                 // Blend setup and disable depth writes
                 GL.Enable(EnableCap.Blend);
-                GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+                GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
                 GL.DepthMask(false);
 
 
