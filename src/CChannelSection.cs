@@ -59,9 +59,7 @@ namespace COMPUTERGRAPHICS3D1
 
                         if (beam.ProfileType == "S4") // "S4" represents a channel section
                         {
-                            // Arguments are passed in the order Bf, D, Tf, Tw. The callee's
-                            // parameters are named d, bf, tf, tw.
-                            MDrawCSectionAlongBeam(beam.Startcord, beam.Endcord, beam.Bf, beam.D, beam.Tf, beam.Tw, betav, beam.StartOffset, beam.EndOffset);
+                            MDrawCSectionAlongBeam(beam.Startcord, beam.Endcord, beam.D, beam.Bf, beam.Tf, beam.Tw, betav, beam.StartOffset, beam.EndOffset);
                         }
                     }
                 }

@@ -182,6 +182,9 @@ namespace COMPUTERGRAPHICS3D
             GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
             CV1.MApply();
             GL.Enable(EnableCap.DepthTest);
+            // The sections give integer normals such as Normal3(0, 0, 1), which GL scales down to
+            // almost nothing; normalising makes them unit length again for the lighting.
+            GL.Enable(EnableCap.Normalize);
             GL.Disable(EnableCap.Lighting);
             GL.PolygonMode(MaterialFace.FrontAndBack, PolygonMode.Fill);
 
