@@ -43,6 +43,7 @@ namespace COMPUTERGRAPHICS3D1
                 if (plate == null || !CFormTools.MReadNumbers(out float[] v, textBoxThickness)) return;
                 plate.Thickness = v[0];
                 _MF1.CPLD1.MUpdatePlateRow(plate);
+                _MF1.F125.MPrintPlateList();
                 _MF1.MUpdateView();
             };
         }
