@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using OpenTK;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -48,6 +49,16 @@ namespace COMPUTERGRAPHICS3D.Tests
             MF.F106.textBoxStart.Text = start;
             MF.F106.textBoxEnd.Text = end;
             MF.F106.buttonAdd.PerformClick();
+        }
+
+        /// <summary>
+        /// Screen point of a world point in the current view, with its depth as Z.
+        /// </summary>
+        public Vector3 MScreen(Vector3 point)
+        {
+            var size = MF.glControl1.ClientSize;
+            Vector4 clip = Vector4.Transform(new Vector4(point, 1), MF.CV1.MModelView() * MF.CV1.MProjection());
+            return new Vector3((clip.X / clip.W + 1) * 0.5f * size.Width, (1 - clip.Y / clip.W) * 0.5f * size.Height, clip.Z / clip.W);
         }
 
         public CNodeData Node(string name) => MF.CND1._Nodes.Single(n => n.Nodename == name);

@@ -56,16 +56,6 @@ namespace COMPUTERGRAPHICS3D.Tests
             return pixels;
         }
 
-        /// <summary>
-        /// Screen point of a world point in the current view.
-        /// </summary>
-        private static Vector2 MScreen(CTestWindow w, Vector3 point)
-        {
-            var size = w.MF.glControl1.ClientSize;
-            Vector4 clip = Vector4.Transform(new Vector4(point, 1), w.MF.CV1.MModelView() * w.MF.CV1.MProjection());
-            return new Vector2((clip.X / clip.W + 1) * 0.5f * size.Width, (1 - clip.Y / clip.W) * 0.5f * size.Height);
-        }
-
         private static bool MIsSection(byte[,,] pixels, int x, int y) =>
             pixels[y, x, 0] > 40 && pixels[y, x, 2] > 40 && pixels[y, x, 1] < pixels[y, x, 0] / 2;
 
@@ -101,8 +91,8 @@ namespace COMPUTERGRAPHICS3D.Tests
                 Assert.Equal(("S5", "SEC", 300f, 150f, 10f, 8f, "0"), (beam.ProfileType, beam.SectionName, beam.D, beam.Bf, beam.Tf, beam.Tw, beam.BetaV));
 
                 var pixels = MRender(w, 0, 0);
-                Vector2 inside = MScreen(w, new Vector3(0.5f, 0.1f, 0));
-                Vector2 outside = MScreen(w, new Vector3(0.5f, 0.3f, 0));
+                Vector3 inside = w.MScreen(new Vector3(0.5f, 0.1f, 0));
+                Vector3 outside = w.MScreen(new Vector3(0.5f, 0.3f, 0));
                 Assert.True(MIsSection(pixels, (int)inside.X, (int)inside.Y));
                 Assert.Equal(new byte[] { 0, 0, 0 }, Enumerable.Range(0, 3).Select(c => pixels[(int)outside.Y, (int)outside.X, c]));
             }
@@ -115,11 +105,11 @@ namespace COMPUTERGRAPHICS3D.Tests
             {
                 int MExtent(byte[,,] pixels)
                 {
-                    int x = (int)MScreen(w, new Vector3(0.5f, 0, 0)).X;
+                    int x = (int)w.MScreen(new Vector3(0.5f, 0, 0)).X;
                     return Enumerable.Range(0, pixels.GetLength(0)).Count(y => MIsSection(pixels, x, y));
                 }
                 int front = MExtent(MRender(w, 0, 0));
-                float pixelsPerMetre = MScreen(w, new Vector3(1, 0, 0)).X - MScreen(w, Vector3.Zero).X;
+                float pixelsPerMetre = w.MScreen(new Vector3(1, 0, 0)).X - w.MScreen(Vector3.Zero).X;
                 int top = MExtent(MRender(w, 90, 0));
 
                 Assert.InRange(front, 0.19f * pixelsPerMetre, 0.21f * pixelsPerMetre);
