@@ -139,8 +139,8 @@ namespace COMPUTERGRAPHICS3D1
                 profile = model.Instances.New<IfcCircleProfileDef>(p =>
                 {
                     p.ProfileType = Xbim.Ifc4.Interfaces.IfcProfileTypeEnum.AREA;
-                    // The circle radius is taken straight from the depth value.
-                    p.Radius = (double)beamDepth;
+                    // D is the diameter, so the radius is half of it.
+                    p.Radius = (double)beamDepth / 2;
                 });
             }
             else if (profiletype == "S3")

@@ -51,6 +51,30 @@ namespace COMPUTERGRAPHICS3D.Tests
             MF.F106.buttonAdd.PerformClick();
         }
 
+        public void MAddProfile(string type, string name, params string[] values)
+        {
+            var F118 = MF.F105._F118;
+            F118.comboType.Text = type;
+            F118.textBoxSection.Text = name;
+            var boxes = new[] { F118.textBoxD, F118.textBoxBf, F118.textBoxTf, F118.textBoxTw, F118.textBoxA, F118.textBoxT };
+            for (int i = 0; i < values.Length; i++)
+                boxes[i].Text = values[i];
+            F118.buttonAdd.PerformClick();
+        }
+
+        /// <summary>
+        /// Selects only the named beams and assigns them the profile of grid row number row.
+        /// </summary>
+        public void MAssign(string beams, int row)
+        {
+            MF.F111.buttonClearBeams.PerformClick();
+            MF.F111.textBoxBeams.Text = beams;
+            MF.F111.buttonSelectBeams.PerformClick();
+            var grid = MF.F105._F118.dataGridView1;
+            grid.CurrentCell = grid.Rows[row - 1].Cells[0];
+            MF.F105._F118.buttonAssign.PerformClick();
+        }
+
         /// <summary>
         /// Screen point of a world point in the current view, with its depth as Z.
         /// </summary>

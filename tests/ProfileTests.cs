@@ -8,17 +8,6 @@ namespace COMPUTERGRAPHICS3D.Tests
 {
     public class ProfileTests
     {
-        private static void MAddProfile(CTestWindow w, string type, string name, params string[] values)
-        {
-            var F118 = w.MF.F105._F118;
-            F118.comboType.Text = type;
-            F118.textBoxSection.Text = name;
-            var boxes = new[] { F118.textBoxD, F118.textBoxBf, F118.textBoxTf, F118.textBoxTw, F118.textBoxA, F118.textBoxT };
-            for (int i = 0; i < values.Length; i++)
-                boxes[i].Text = values[i];
-            F118.buttonAdd.PerformClick();
-        }
-
         /// <summary>
         /// A beam B1 from (0,0,0) to (1,0,0), selected, with the profile assigned at beta 0.
         /// </summary>
@@ -27,12 +16,8 @@ namespace COMPUTERGRAPHICS3D.Tests
             var w = new CTestWindow();
             w.MAddNodes(0, 0, 0, 1, 0, 0);
             w.MAddBeam("N1", "N2");
-            w.MF.F111.textBoxBeams.Text = "B1";
-            w.MF.F111.buttonSelectBeams.PerformClick();
-            MAddProfile(w, type, "SEC", values);
-            var grid = w.MF.F105._F118.dataGridView1;
-            grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[0];
-            w.MF.F105._F118.buttonAssign.PerformClick();
+            w.MAddProfile(type, "SEC", values);
+            w.MAssign("B1", 1);
             return w;
         }
 
@@ -64,8 +49,8 @@ namespace COMPUTERGRAPHICS3D.Tests
         {
             using (var w = new CTestWindow())
             {
-                MAddProfile(w, "S5", "ISMB300", "300", "140", "12.4", "7.5", "58.7", "0");
-                MAddProfile(w, "S2", "PIPE", "100", "0", "0", "0", "0", "5");
+                w.MAddProfile("S5", "ISMB300", "300", "140", "12.4", "7.5", "58.7", "0");
+                w.MAddProfile("S2", "PIPE", "100", "0", "0", "0", "0", "5");
 
                 var profiles = w.MF.CPR1._ProfileList;
                 Assert.Equal(new[] { 1, 2 }, profiles.Select(p => p.RefNo));
@@ -76,7 +61,7 @@ namespace COMPUTERGRAPHICS3D.Tests
                 Assert.Equal(2, grid.Rows[1].Cells["REFID"].Value);
                 Assert.Equal("PIPE", grid.Rows[1].Cells["SECTION"].Value);
 
-                Assert.NotNull(CTestWindow.MWithModal(() => MAddProfile(w, "S1", "BAD", "2OO")));
+                Assert.NotNull(CTestWindow.MWithModal(() => w.MAddProfile("S1", "BAD", "2OO")));
                 Assert.Equal(2, profiles.Count);
                 Assert.Equal(2, grid.Rows.Count);
             }
