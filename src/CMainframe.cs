@@ -188,15 +188,6 @@ namespace COMPUTERGRAPHICS3D
             GL.Disable(EnableCap.Lighting);
             GL.PolygonMode(MaterialFace.FrontAndBack, PolygonMode.Fill);
 
-            GL.PointSize(6f);
-            GL.Begin(PrimitiveType.Points);
-            foreach (var node in CND1._Nodes.Where(n => n.InViewN))
-            {
-                GL.Color3(node.Selectionsts ? Color.Red : Color.White);
-                GL.Vertex3(node.Coordinates);
-            }
-            GL.End();
-
             GL.LineWidth(2f);
             GL.Begin(PrimitiveType.Lines);
             foreach (var beam in CBD1._Beams.Where(b => b.InViewB))
@@ -204,6 +195,15 @@ namespace COMPUTERGRAPHICS3D
                 GL.Color3(CBD1.CBS1._Selectedbeams.Contains(beam.Beamname) ? Color.Red : Color.Cyan);
                 GL.Vertex3(beam.Startcord);
                 GL.Vertex3(beam.Endcord);
+            }
+            GL.End();
+
+            GL.PointSize(6f);
+            GL.Begin(PrimitiveType.Points);
+            foreach (var node in CND1._Nodes.Where(n => n.InViewN))
+            {
+                GL.Color3(node.Selectionsts ? Color.Red : Color.White);
+                GL.Vertex3(node.Coordinates);
             }
             GL.End();
 
