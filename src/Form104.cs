@@ -39,8 +39,8 @@ namespace COMPUTERGRAPHICS3D
                 MPrintnodelist();
                 _MF1.MUpdateView();
             };
-            buttonCopyByName.Click += (s, e) => MCopy("CopyByName");
-            buttonCopySelected.Click += (s, e) => MCopy("CopySelected");
+            buttonCopyByName.Click += (s, e) => MCopyNodes("CopyByName");
+            buttonCopySelected.Click += (s, e) => MCopyNodes("CopySelected");
         }
 
         public void MInitialize(CMainframe AMF1)
@@ -48,7 +48,7 @@ namespace COMPUTERGRAPHICS3D
             _MF1 = AMF1;
         }
 
-        private void MCopy(string AMethod)
+        private void MCopyNodes(string AMethod)
         {
             if (!CFormTools.MReadNumbers(out float[] v, textBoxDX, textBoxDY, textBoxDZ, textBoxCopies)) return;
             _MF1.CNC1._CopyMethodSelected = AMethod;

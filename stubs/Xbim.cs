@@ -207,7 +207,7 @@ namespace Xbim.Ifc4.Kernel
 
     public class IfcProject : IfcObject
     {
-        public List<IfcRepresentationContext> RepresentationContexts { get; } = new List<IfcRepresentationContext>();
+        public List<IfcGeometricRepresentationContext> RepresentationContexts { get; } = new List<IfcGeometricRepresentationContext>();
         public IfcUnitAssignment UnitsInContext { get; set; }
 
         /// <summary>SIUnitsUK: lengths in millimetres.</summary>
@@ -322,9 +322,7 @@ namespace Xbim.Ifc4.GeometricConstraintResource
 
 namespace Xbim.Ifc4.RepresentationResource
 {
-    public abstract class IfcRepresentationContext : PersistEntity { }
-
-    public class IfcGeometricRepresentationContext : IfcRepresentationContext
+    public class IfcGeometricRepresentationContext : PersistEntity
     {
         public string ContextType { get; set; }
         public int CoordinateSpaceDimension { get; set; }
@@ -336,7 +334,7 @@ namespace Xbim.Ifc4.RepresentationResource
 
     public class IfcShapeRepresentation : PersistEntity
     {
-        public IfcRepresentationContext ContextOfItems { get; set; }
+        public IfcGeometricRepresentationContext ContextOfItems { get; set; }
         public string RepresentationIdentifier { get; set; }
         public string RepresentationType { get; set; }
         public List<PersistEntity> Items { get; } = new List<PersistEntity>();
