@@ -16,7 +16,6 @@ namespace OpenTK
         public GLControl()
         {
             SetStyle(ControlStyles.Opaque | ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
-            DoubleBuffered = false;
         }
 
         protected override void OnHandleCreated(EventArgs e)
