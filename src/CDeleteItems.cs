@@ -62,6 +62,7 @@ namespace COMPUTERGRAPHICS3D1
            MF1.CND1.CNS1._Selectednodes.Clear();
             _F111.MLoadselectednode();
            _F104.MPrintnodelist();
+            _F106.MPrintbeamlist();
         }
 
         /// <summary>

@@ -22,6 +22,7 @@ namespace COMPUTERGRAPHICS3D1
            
             // The previous capability states are saved so the finally block can restore only what
             // was changed here.
+            GL.PushAttrib(AttribMask.AllAttribBits);
             bool lightingEnabled = GL.IsEnabled(EnableCap.Lighting);
             bool light0Enabled = GL.IsEnabled(EnableCap.Light0);
             bool colorMaterialEnabled = GL.IsEnabled(EnableCap.ColorMaterial);
@@ -73,8 +74,8 @@ namespace COMPUTERGRAPHICS3D1
                 if (!colorMaterialEnabled) GL.Disable(EnableCap.ColorMaterial);
                 if (cullEnabled) GL.Enable(EnableCap.CullFace);
 
-                // Depth writes and blending are always reset to on and off, whatever their state
-                // was before.
+                // Depth writes and blending are reset to on and off here; the PopAttrib below then
+                // brings back the state that was pushed at the start.
                 GL.DepthMask(true);
                 GL.Disable(EnableCap.Blend);
             }

@@ -39,7 +39,7 @@ namespace COMPUTERGRAPHICS3D1
             buttonUnselectAll.Click += (s, e) => { MSetMethod("UnselectAll"); _MF1.CND1.CNS1.MUnselectallnodes(); MApply(); };
             buttonSelectBeams.Click += (s, e) => { _MF1.CBD1.CBS1.MSelectbeams(textBoxBeams.Text, _MF1.CBD1); MApply(); };
             buttonClearBeams.Click += (s, e) => { _MF1.CBD1.CBS1._Selectedbeams.Clear(); MApply(); };
-            buttonDeleteNodes.Click += (s, e) => { _MF1.CDI1.MDeleteSelectedNode(); _MF1.F106.MPrintbeamlist(); MApply(); };
+            buttonDeleteNodes.Click += (s, e) => { _MF1.CDI1.MDeleteSelectedNode(); MApply(); };
             buttonDeleteBeams.Click += (s, e) => { _MF1.CDI1.MDeleteSelectedBeams(); MApply(); };
         }
 

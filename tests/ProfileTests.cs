@@ -84,6 +84,20 @@ namespace COMPUTERGRAPHICS3D.Tests
         }
 
         [Fact]
+        public void RectangularSectionLeavesNoGLError()
+        {
+            using (var w = MBeamWithProfile("S1", "100", "200"))
+            {
+                w.MF.glControl1.MakeCurrent();
+                while (GL.GetError() != ErrorCode.NoError) { }
+                var pixels = MRender(w, 0, 0);
+                Vector3 inside = w.MScreen(new Vector3(0.5f, 0.03f, 0));
+                Assert.True(MIsSection(pixels, (int)inside.X, (int)inside.Y));
+                Assert.Equal(ErrorCode.NoError, GL.GetError());
+            }
+        }
+
+        [Fact]
         public void ChannelSeenFromTheFrontIsAsTallAsItsDepth()
         {
             using (var w = MBeamWithProfile("S4", "200", "50", "8", "5"))
