@@ -181,7 +181,7 @@ namespace COMPUTERGRAPHICS3D1
             {
                 float angle = i * sliceAngle;
                 double y = radius * Math.Cos(angle);
-                double z = (double)radius * Math.Sin(angle);
+                double z = radius * Math.Sin(angle);
                 GL.Vertex3( hx, y, z);
             }
             GL.End();
@@ -195,7 +195,7 @@ namespace COMPUTERGRAPHICS3D1
             {
                 float angle = i * sliceAngle;
                 double y = radius * Math.Cos(angle);
-                double z = (double)radius * Math.Sin(angle);
+                double z = radius * Math.Sin(angle);
                 GL.Vertex3(-hx, y, z);
             }
             GL.End();

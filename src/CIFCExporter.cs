@@ -130,8 +130,8 @@ namespace COMPUTERGRAPHICS3D1
                 profile = model.Instances.New<IfcRectangleProfileDef>(p =>
                 {
                     p.ProfileType = Xbim.Ifc4.Interfaces.IfcProfileTypeEnum.AREA;
-                    p.XDim = (double)flangeWidth;
-                    p.YDim = (double)beamDepth;
+                    p.XDim = flangeWidth;
+                    p.YDim = beamDepth;
                 });
             }
             else if (profiletype == "S2")
@@ -140,7 +140,7 @@ namespace COMPUTERGRAPHICS3D1
                 {
                     p.ProfileType = Xbim.Ifc4.Interfaces.IfcProfileTypeEnum.AREA;
                     // D is the diameter, so the radius is half of it.
-                    p.Radius = (double)beamDepth / 2;
+                    p.Radius = beamDepth / 2;
                 });
             }
             else if (profiletype == "S3")
@@ -148,9 +148,9 @@ namespace COMPUTERGRAPHICS3D1
                 profile = model.Instances.New<IfcLShapeProfileDef>(p =>
                 {
                     p.ProfileType = Xbim.Ifc4.Interfaces.IfcProfileTypeEnum.AREA;
-                    p.Depth = (double)beamDepth;
-                    p.Width = (double)flangeWidth;
-                    p.Thickness = (double)flangeThickness;
+                    p.Depth = beamDepth;
+                    p.Width = flangeWidth;
+                    p.Thickness = flangeThickness;
                 });
             }
             else if (profiletype == "S4")
@@ -158,11 +158,11 @@ namespace COMPUTERGRAPHICS3D1
                 profile = model.Instances.New<IfcCShapeProfileDef>(p =>
                 {
                     p.ProfileType = Xbim.Ifc4.Interfaces.IfcProfileTypeEnum.AREA;
-                    p.Width = (double)flangeWidth;
-                    p.Depth = (double)beamDepth;
-                    p.WallThickness = (double)webThickness;
+                    p.Width = flangeWidth;
+                    p.Depth = beamDepth;
+                    p.WallThickness = webThickness;
                     // The C-shape girth is filled from the flange thickness value.
-                    p.Girth = (double)flangeThickness;
+                    p.Girth = flangeThickness;
                 });
             }
             else if (profiletype == "S5")
@@ -170,10 +170,10 @@ namespace COMPUTERGRAPHICS3D1
                 profile = model.Instances.New<IfcIShapeProfileDef>(p =>
                 {
                     p.ProfileType = Xbim.Ifc4.Interfaces.IfcProfileTypeEnum.AREA;
-                    p.OverallWidth = (double)flangeWidth;
-                    p.OverallDepth = (double)beamDepth;
-                    p.WebThickness = (double)webThickness;
-                    p.FlangeThickness = (double)flangeThickness;
+                    p.OverallWidth = flangeWidth;
+                    p.OverallDepth = beamDepth;
+                    p.WebThickness = webThickness;
+                    p.FlangeThickness = flangeThickness;
                 });
             }
             else
@@ -181,10 +181,10 @@ namespace COMPUTERGRAPHICS3D1
                 profile = model.Instances.New<IfcIShapeProfileDef>(p =>
                 {
                     p.ProfileType = Xbim.Ifc4.Interfaces.IfcProfileTypeEnum.AREA;
-                    p.OverallWidth = (double)flangeWidth;
-                    p.OverallDepth = (double)beamDepth;
-                    p.WebThickness = (double)webThickness;
-                    p.FlangeThickness = (double)flangeThickness;
+                    p.OverallWidth = flangeWidth;
+                    p.OverallDepth = beamDepth;
+                    p.WebThickness = webThickness;
+                    p.FlangeThickness = flangeThickness;
                 });
             }
 
@@ -196,7 +196,7 @@ namespace COMPUTERGRAPHICS3D1
             var solid = model.Instances.New<IfcExtrudedAreaSolid>(s =>
             {
                 s.SweptArea = profile;
-                s.Depth = (double)beamLength;
+                s.Depth = beamLength;
                 s.ExtrudedDirection = direction;
                 s.Position = model.Instances.New<IfcAxis2Placement3D>(p =>
                 {
