@@ -54,13 +54,6 @@ namespace COMPUTERGRAPHICS3D1
                 // Second click: Complete the dimension line
                 lastnode = clickednode;
 
-                // Read the coordinates of both nodes and the length between them
-                double dx = firstnode.Coordinates.X;
-                double dy = firstnode.Coordinates.Y;
-                double dz = firstnode.Coordinates.Z;
-                double dw = lastnode.Coordinates.X;
-                double dv = lastnode.Coordinates.Y;
-                double db = lastnode.Coordinates.Z;
                 // Straight-line distance between the two nodes. For example, (0,0,0) to (3,4,0)
                 // gives 5.
                 double length = (lastnode.Coordinates - firstnode.Coordinates).Length;
@@ -68,7 +61,9 @@ namespace COMPUTERGRAPHICS3D1
                 // Store the dimension
                 Dimensions.Add(new COMPUTERGRAPHICS3D.CNodeData[] { firstnode, lastnode });
 
-                F120.MSetDimensionData(firstnode.Nodename, lastnode.Nodename, dx, dy, dz, dw, dv, db, length);
+                F120.MSetDimensionData(firstnode.Nodename, lastnode.Nodename,
+                    firstnode.Coordinates.X, firstnode.Coordinates.Y, firstnode.Coordinates.Z,
+                    lastnode.Coordinates.X, lastnode.Coordinates.Y, lastnode.Coordinates.Z, length);
                 // ShowDialog is modal, so the reset below runs only after the dialog closes.
                 F120.ShowDialog();
 
