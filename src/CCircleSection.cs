@@ -96,7 +96,7 @@ namespace COMPUTERGRAPHICS3D1
             Vector3 defaultaxis = Vector3.UnitX; // Cylinder's default axis is X
             // The cross product is zero for beams along ±X, and the rotation is then skipped. A -X
             // beam still draws correctly because the cylinder is symmetric end to end.
-            Vector3 rotATAxis = Vector3.Cross(defaultaxis, directionvec);
+            Vector3 rotationAxis = Vector3.Cross(defaultaxis, directionvec);
             // The dot product is clamped so rounding past ±1 cannot make Acos return NaN. The
             // result is in degrees for GL.Rotate.
             float angle = MathHelper.RadiansToDegrees((float)Math.Acos(MathHelper.Clamp(Vector3.Dot(defaultaxis, directionvec), -1f, 1f)));
@@ -107,9 +107,9 @@ namespace COMPUTERGRAPHICS3D1
             GL.Translate(midpoint);
 
             // Rotate to align the cylinder along the beam
-            if (rotATAxis.LengthSquared > 0.000001f)
+            if (rotationAxis.LengthSquared > 0.000001f)
             {
-                GL.Rotate(angle, rotATAxis);
+                GL.Rotate(angle, rotationAxis);
             }
 
             // Material properties

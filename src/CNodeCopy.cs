@@ -85,7 +85,7 @@ namespace COMPUTERGRAPHICS3D1
                 {
                     var offset = new Vector3(_offsetX * i, _offsetY* i, _offsetZ*i);
                     var newCoords = node.Coordinates + offset;
-                    CNodeData mm1 = new CNodeData
+                    CNodeData newNode = new CNodeData
                     {
                         Site = node.Site,
                         Zone = node.Zone,
@@ -95,7 +95,7 @@ namespace COMPUTERGRAPHICS3D1
                         Scoords = newCoords,      // For new node, display coords can be same
                         Selectionsts = false  // New node unselected by default
                     };
-                    _newnodelist.Add(mm1);
+                    _newnodelist.Add(newNode);
                 }
                 // Source nodes are unselected after copying, so a second call with "CopySelected"
                 // finds nothing to copy.

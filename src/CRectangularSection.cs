@@ -103,10 +103,10 @@ namespace COMPUTERGRAPHICS3D1
             float angle = (float)Math.Acos(Vector3.Dot(defaultLocal, dirNormalized)) * (180f / (float)Math.PI);
 
             // Set up transformation
-            Vector3 precenter = (adjustedStart + adjustedEnd) * 0.5f;
+            Vector3 center = (adjustedStart + adjustedEnd) * 0.5f;
 
             GL.PushMatrix();
-            GL.Translate(precenter);
+            GL.Translate(center);
 
             // When the cross product is near zero the beam lies along X and the rotation axis is
             // undefined, so it is handled separately.
