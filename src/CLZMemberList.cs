@@ -98,12 +98,12 @@ namespace COMPUTERGRAPHICS3D1
         /// </summary>
         public void ExportListtoExcel(string filePath)
         {
-            // 2. Load the workbook and worksheet
+            // Load the workbook and worksheet
             using (var workbook = new XLWorkbook(filePath))
             {
                 var worksheet = workbook.Worksheet("MemberData");
 
-                // 3. Clear previous contents
+                // Clear previous contents
                 int lastRow = worksheet.LastRowUsed()?.RowNumber() ?? 1;
                 // Only contents are cleared, so the formatting and row 1 are kept. When the sheet
                 // is empty the row number falls back to 1 and nothing is cleared.
@@ -112,7 +112,7 @@ namespace COMPUTERGRAPHICS3D1
                     worksheet.Rows(2, lastRow).Clear(XLClearOptions.Contents); // Clear rows starting from 2 (assuming headers are in the first row)
                 }
 
-                // 4. Write the data to the worksheet
+                // Write the data to the worksheet
                 int row = 2; // Start from the second row (assuming headers are in the first row)
                 foreach (var member in _MF1.CND1._Nodes)
                 {
@@ -165,7 +165,7 @@ namespace COMPUTERGRAPHICS3D1
                     row++; // Move to the next row
                 }
 
-                // 5. Save changes to the same file
+                // Save changes to the same file
                 workbook.Save(); // Overwrites the original file
             }
 
